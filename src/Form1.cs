@@ -273,7 +273,7 @@ namespace Model45
                     // skipped and nothing is run or saved for it.
                     if (ChangeWED())
                     {
-                        fileSystemWatcher1.Path = strPath + "\\Filex\\";
+                        fileSystemWatcher1.Path = Path.Combine(strPath, "Filex");
                         fileSystemWatcher1.EnableRaisingEvents = true;
                         FileInfo f2 = new FileInfo(strPath + "\\Filex\\" + FileName + ".bat");
                         StreamWriter sw = f2.CreateText();
@@ -288,7 +288,9 @@ namespace Model45
                         sw.WriteLine(strDSSAT + "\\dscsm045.exe N " + FileName + ".V45");
                         sw.Close();
                         sw.Dispose();
-                        process1.StartInfo.FileName = strPath + "\\Filex\\" + FileName + ".Bat";
+                        // A batch file runs through the command processor, as opening it does.
+                        process1.StartInfo.FileName = "cmd";
+                        process1.StartInfo.Arguments = "/c \"" + strPath + "\\Filex\\" + FileName + ".bat\"";
                         process1.Start();
                         label3.Text = "Run Model 45";
                         Application.DoEvents();
@@ -342,7 +344,7 @@ namespace Model45
                         label2.Text = FileName + c.ToString("X").PadLeft(4, '0') + "." + ExtFile;
                         label3.Text = "Delete Temp";
                         Application.DoEvents();
-                            FileInfo fi1 = new FileInfo(strPath + "\\FileX\\" +
+                            FileInfo fi1 = new FileInfo(strPath + "\\Filex\\" +
                             FileName + c.ToString("X").PadLeft(4, '0') + "." + ExtFile);
                             if (fi1.Exists)
                             {
@@ -351,7 +353,7 @@ namespace Model45
                     }
                 }
             }
-            DirectoryInfo di = new DirectoryInfo(strPath + "\\FileX");
+            DirectoryInfo di = new DirectoryInfo(strPath + "\\Filex");
             string[] Lab = new string[3];
             foreach (FileInfo fi in di.GetFiles())
             {
@@ -385,7 +387,7 @@ namespace Model45
             {
                 // If no Summary.OUT was found, Lab still holds nulls, and the file is rewritten
                 // with blank lines.
-                FileInfo fi2 = new FileInfo(strPath + "\\FileX\\SUMMARY.OUT");
+                FileInfo fi2 = new FileInfo(strPath + "\\Filex\\SUMMARY.OUT");
                 {
                     StreamWriter sw = fi2.CreateText();
                     sw.WriteLine(Lab[0]);
@@ -405,7 +407,7 @@ namespace Model45
         /// </summary>
         private bool CheckProfile()
         {
-            FileInfo f4 = new FileInfo(strPath + "\\FileX\\DSSATPRO.V45");
+            FileInfo f4 = new FileInfo(strPath + "\\Filex\\DSSATPRO.V45");
             if (f4.Exists)
             {
                 try
@@ -425,7 +427,7 @@ namespace Model45
                 return false;
             }
 
-            f3.CopyTo(strPath + "\\FileX\\DSSATPRO.V45");
+            f3.CopyTo(strPath + "\\Filex\\DSSATPRO.V45");
             return true;
         }
 
@@ -507,7 +509,7 @@ namespace Model45
                 MessageBox.Show("Can not found WSTA Folder " + year.ToString()+"\nExample in EXP.LST\nTH198001 SCX Potential production (1980-1989)");
                 return false;
             }
-            FileInfo f = new FileInfo(strPath + "\\FileX\\DSSATPRO.V45");
+            FileInfo f = new FileInfo(strPath + "\\Filex\\DSSATPRO.V45");
             StreamReader sr = f.OpenText();
             List<string> vl = new List<string>();
             string strLine = sr.ReadLine();
@@ -577,7 +579,7 @@ namespace Model45
             while (str != null)
             {
                 SMUcode.Add(str.Trim());
-                FileInfo fi1 = new FileInfo(strPath + "\\model\\" + str.Trim() + ".dat");
+                FileInfo fi1 = new FileInfo(strPath + "\\Model\\" + str.Trim() + ".dat");
                 StreamReader sr1 = fi1.OpenText();
                 string str1 = sr1.ReadLine();
                 while (str1 != null)
@@ -596,7 +598,7 @@ namespace Model45
                 // The running total, not the count for this file alone, is stored here. The
                 // database routing in add2Database depends on this.
                 SMUcount.Add(progressBar1.Maximum);
-                fi1 = new FileInfo(strPath + "\\model\\" + str.Trim() + ".are");
+                fi1 = new FileInfo(strPath + "\\Model\\" + str.Trim() + ".are");
                 sr1 = fi1.OpenText();
                 str1 = sr1.ReadLine();
                 while (str1 != null)
@@ -869,11 +871,12 @@ namespace Model45
                             for (int i = 0; i < SMUcount.Count; i++)
                             {
                                 // SMUcount holds running totals of .dat lines, one per SelectSMU
-                                // entry. For example, files with 5 and 3 lines give [5, 8]. The
-                                // first total that is not below progressBar1.Value picks which
-                                // database and table the row goes to, so a value of 6 selects the
+                                // entry. For example, files with 5 and 3 lines give [5, 8]. While a
+                                // unit's rows are read, progressBar1.Value counts the units finished
+                                // before it, so the first total above it picks which database and
+                                // table the row goes to: a value of 5 (the sixth unit) selects the
                                 // second SMU code.
-                                if (progressBar1.Value <= SMUcount[i])
+                                if (progressBar1.Value < SMUcount[i])
                                 {
                                     cmd.Connection = connRaw[i];
                                     cmd.CommandText = strSQLRaw;
@@ -1186,9 +1189,9 @@ namespace Model45
                                 for (int i = 0; i < SMUcount.Count; i++)
                                 {
                                     // The bar value was raised just above, so here it counts the
-                                    // units already averaged. Through SMUcount it picks the
-                                    // per-SMU summary database, in the same way the raw rows are
-                                    // routed.
+                                    // units already averaged, this one included. Through SMUcount
+                                    // it picks the per-SMU summary database: the first total that
+                                    // is not below it, the same code as the unit's raw rows.
                                     if (progressBar1.Value <= SMUcount[i])
                                     {
                                         cmd.Connection = conn[i];
@@ -1351,9 +1354,9 @@ namespace Model45
                 string s2 = expList.SelectedItems[0].SubItems[1].Text.Substring(9, 3);
                 // Notepad is used when no text editor is configured.
                 if(strTextEditor ==null || strTextEditor =="")
-                System.Diagnostics.Process.Start("notepad",strPath + "\\FileX\\" + s1 + "." + s2);
+                System.Diagnostics.Process.Start("notepad", "\"" + strPath + "\\Filex\\" + s1 + "." + s2 + "\"");
                 else
-                System.Diagnostics.Process.Start(strTextEditor, strPath + "\\FileX\\" + s1 + "." + s2);
+                System.Diagnostics.Process.Start(strTextEditor, "\"" + strPath + "\\Filex\\" + s1 + "." + s2 + "\"");
             }
         }
 

@@ -94,15 +94,15 @@ namespace Model45.Tests
         }
 
         /// <summary>
-        /// Runs act on the first dialog of type T that opens while click runs.
+        /// Runs act on the first dialog of type T, other than Form1, that opens while click runs.
         /// </summary>
-        static void OnDialog<T>(Action<T> act, Action click) where T : Form
+        void OnDialog<T>(Action<T> act, Action click) where T : Form
         {
             System.Windows.Forms.Timer t = new System.Windows.Forms.Timer();
             t.Interval = 50;
             t.Tick += delegate
             {
-                T d = Application.OpenForms.OfType<T>().FirstOrDefault();
+                T d = Application.OpenForms.OfType<T>().FirstOrDefault(f => f != form);
                 if (d != null && d.Visible)
                 {
                     t.Stop();
@@ -194,6 +194,115 @@ namespace Model45.Tests
             Assert.AreEqual(1, list.Items.Count);
             Assert.AreEqual(" 7", list.Items[0].Text);
             Assert.IsInstanceOf<CheckBox>(list.GetEmbeddedControl(2, 0));
+        }
+        /// <summary>
+        /// The rows of the table of an Output database, as column name to value.
+        /// </summary>
+        List<Dictionary<string, double>> Rows(string file, string table, out List<string> units)
+        {
+            List<Dictionary<string, double>> rows = new List<Dictionary<string, double>>();
+            units = new List<string>();
+            using (SqliteConnection c = new SqliteConnection("Data Source=" + Path.Combine(model, "Output/" + file)))
+            {
+                c.Open();
+                SqliteCommand cmd = c.CreateCommand();
+                cmd.CommandText = "SELECT * FROM [" + table + "]";
+                using (SqliteDataReader r = cmd.ExecuteReader())
+                {
+                    while (r.Read())
+                    {
+                        Dictionary<string, double> row = new Dictionary<string, double>();
+                        for (int i = 0; i < r.FieldCount; i++)
+                        {
+                            if (r.GetName(i) != "Smucode")
+                            {
+                                row[r.GetName(i)] = Convert.ToDouble(r.GetValue(i));
+                            }
+                        }
+                        units.Add(r.GetString(r.GetOrdinal("Smucode")));
+                        rows.Add(row);
+                    }
+                }
+            }
+            return rows;
+        }
+
+        [Test]
+        public void RunWritesEachUnitsRowsAndMeanAndSdToItsOwnCodesDatabases()
+        {
+            Start();
+            ((CheckBox)Get<ListViewEx>("expList").GetEmbeddedControl(2, 0)).Checked = true;
+            Get<Button>("bnConvert").PerformClick();
+            Assert.IsTrue(form.IsDisposed, "the window closes after the run");
+            Assert.Greater((int)Field("count"), 0, "the watcher saw Summary.out grow");
+
+            // SMU066 has two units, SMU150 one; the experiment runs three years.
+            var codes = new[] { new { Sub = "066", Units = new[] { "THKKTH66000001", "THKKTH66000002" } },
+                                new { Sub = "150", Units = new[] { "THUBTH15000001" } } };
+            foreach (var code in codes)
+            {
+                List<string> rawUnits, meanUnits;
+                List<Dictionary<string, double>> raw = Rows("TH198001_RAW_" + code.Sub + ".MDB", code.Sub, out rawUnits);
+                List<Dictionary<string, double>> mean = Rows("TH198001_" + code.Sub + ".MDB", code.Sub, out meanUnits);
+                CollectionAssert.AreEqual(code.Units.SelectMany(u => new[] { u, u, u }).ToList(), rawUnits);
+                CollectionAssert.AreEqual(code.Units, meanUnits);
+                for (int u = 0; u < code.Units.Length; u++)
+                {
+                    List<Dictionary<string, double>> years = raw.Where((r, i) => rawUnits[i] == code.Units[u]).ToList();
+                    Assert.AreEqual(years[0]["Area"], mean[u]["Area"]);
+                    foreach (string col in new[] { "SDAT", "PDAT", "MDAT", "DWAP", "CWAM", "HWAM", "H#AM", "LAIX", "IR#M", "NI#M", "GNAM", "RECM", "OCAM", "SPAM" })
+                    {
+                        // The dates are summed as day of year.
+                        double[] x = years.Select(r => col.EndsWith("DAT") ? r[col] % 1000 : r[col]).ToArray();
+                        double avg = x.Average();
+                        double sd = Math.Sqrt(x.Sum(v => (v - avg) * (v - avg)) / (x.Length - 1));
+                        Assert.AreEqual(avg, mean[u][col + "_MEAN"], 1e-3 * Math.Max(1, avg), col);
+                        Assert.AreEqual(sd, mean[u][col + "_SD"], 1e-3 * Math.Max(1, sd), col);
+                        Assert.Greater(sd, 0, col + " differs from year to year");
+                    }
+                }
+            }
+            CollectionAssert.AreEquivalent(new[] { "EXP.LST", "SUMMARY.OUT", "TH.SOL", "TH198001.SCX", "TH198002.SCX" },
+                Directory.GetFiles(Path.Combine(model, "Filex")).Select(Path.GetFileName));
+            string[] summary = File.ReadAllLines(Path.Combine(model, "Filex/SUMMARY.OUT"));
+            Assert.AreEqual(4, summary.Length);
+            StringAssert.StartsWith("*SUMMARY", summary[0]);
+            StringAssert.StartsWith("@", summary[3]);
+        }
+
+        [Test]
+        public void RunWithNoWeatherForTheYearsSkipsTheExperimentAfterAMessage()
+        {
+            string exp = Path.Combine(model, "Filex/EXP.LST");
+            File.WriteAllText(exp, File.ReadAllText(exp).Replace("(1980-1982)", "(2090-2092)"));
+            Start();
+            ((CheckBox)Get<ListViewEx>("expList").GetEmbeddedControl(2, 0)).Checked = true;
+            bool shown = false;
+            OnDialog<Form>(d => { shown = true; d.Close(); }, Get<Button>("bnConvert").PerformClick);
+            Assert.IsTrue(shown);
+            Assert.IsTrue(form.IsDisposed);
+            CollectionAssert.IsEmpty(Directory.GetFiles(Path.Combine(model, "Output"), "*.MDB"));
+            CollectionAssert.AreEquivalent(new[] { "EXP.LST", "SUMMARY.OUT", "TH.SOL", "TH198001.SCX", "TH198002.SCX" },
+                Directory.GetFiles(Path.Combine(model, "Filex")).Select(Path.GetFileName));
+        }
+
+        [Test]
+        public void DoubleClickOpensTheExperimentInTheTextEditor()
+        {
+            string editor = Path.Combine(dir, "editor");
+            File.WriteAllText(editor, "#!/bin/sh\nprintf '%s\\n' \"$@\" > \"$0.args\"\n");
+            Process.Start("chmod", "+x " + editor).WaitForExit();
+            WriteSettings(editor);
+            Start();
+            ListViewEx list = Get<ListViewEx>("expList");
+            list.Items[0].Selected = true;
+            Raise(list, "OnMouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, 5, 30, 0));
+            for (int i = 0; i < 100 && !File.Exists(editor + ".args"); i++)
+            {
+                Thread.Sleep(100);
+            }
+            Thread.Sleep(100);
+            Assert.AreEqual(model + "\\Filex\\TH198001.SCX\n", File.ReadAllText(editor + ".args"));
         }
     }
 }
