@@ -330,8 +330,10 @@ namespace Model45
 
         private void DeleteTempFile()
         {
+            List<string> ExtList = new List<string>();
             for (int r = 0; r < expList.Items.Count; r++)
             {
+                ExtList.Add(expList.Items[r].SubItems[1].Text.Substring(9, 3).ToUpper());
                 CheckBox cb = (CheckBox)expList.GetEmbeddedControl(2, r);
                 if (cb.Checked == true)
                 {
@@ -339,6 +341,7 @@ namespace Model45
                     // FileName used in WriteFile. For 8-character names, Substring(4, 4) gives the
                     // same text.
                     FileName = expList.Items[r].SubItems[1].Text.Substring(4, 4);
+                    ExtFile = expList.Items[r].SubItems[1].Text.Substring(9, 3);
                     for (int c = 1; c <= smuList.Count; c++)
                     {
                         label2.Text = FileName + c.ToString("X").PadLeft(4, '0') + "." + ExtFile;
@@ -358,11 +361,11 @@ namespace Model45
             foreach (FileInfo fi in di.GetFiles())
             {
                 string[] strF = fi.Name.Split('.');
-                // TH.SOL, EXP.LST and every file with the experiment's extension are kept.
+                // TH.SOL, EXP.LST and every file with a listed experiment's extension are kept.
                 // Everything else in FileX is deleted, including the generated batch, profile and
                 // output files.
                 if (fi.Name.ToUpper() != "TH.SOL" && fi.Name.ToUpper() != "EXP.LST" &&
-                    strF[strF.Length - 1].ToUpper() != ExtFile.ToUpper())
+                    !ExtList.Contains(strF[strF.Length - 1].ToUpper()))
                 {
                     
                     // read three first lines from Summary.OUT

@@ -230,8 +230,14 @@ namespace Model45.Tests
         [Test]
         public void RunWritesEachUnitsRowsAndMeanAndSdToItsOwnCodesDatabases()
         {
+            // Experiments of other crops: a checked MZX one and an unchecked RIX one.
+            string filex = Path.Combine(model, "Filex");
+            File.Copy(Path.Combine(filex, "TH198002.SCX"), Path.Combine(filex, "TH198003.MZX"));
+            File.Copy(Path.Combine(filex, "TH198002.SCX"), Path.Combine(filex, "TH198004.RIX"));
+            File.AppendAllText(Path.Combine(filex, "EXP.LST"), " 3 TH198003 MZX Maize (1980-1982)\n 4 TH198004 RIX Rice (1980-1982)\n");
             Start();
             ((CheckBox)Get<ListViewEx>("expList").GetEmbeddedControl(2, 0)).Checked = true;
+            ((CheckBox)Get<ListViewEx>("expList").GetEmbeddedControl(2, 2)).Checked = true;
             Get<Button>("bnConvert").PerformClick();
             Assert.IsTrue(form.IsDisposed, "the window closes after the run");
             Assert.Greater((int)Field("count"), 0, "the watcher saw Summary.out grow");
@@ -262,8 +268,9 @@ namespace Model45.Tests
                     }
                 }
             }
-            CollectionAssert.AreEquivalent(new[] { "EXP.LST", "SUMMARY.OUT", "TH.SOL", "TH198001.SCX", "TH198002.SCX" },
-                Directory.GetFiles(Path.Combine(model, "Filex")).Select(Path.GetFileName));
+            Assert.IsTrue(File.Exists(Path.Combine(model, "Output/TH198003_RAW_150.MDB")));
+            CollectionAssert.AreEquivalent(new[] { "EXP.LST", "SUMMARY.OUT", "TH.SOL", "TH198001.SCX", "TH198002.SCX", "TH198003.MZX", "TH198004.RIX" },
+                Directory.GetFiles(filex).Select(Path.GetFileName));
             string[] summary = File.ReadAllLines(Path.Combine(model, "Filex/SUMMARY.OUT"));
             Assert.AreEqual(4, summary.Length);
             StringAssert.StartsWith("*SUMMARY", summary[0]);
@@ -282,6 +289,16 @@ namespace Model45.Tests
             Assert.IsTrue(shown);
             Assert.IsTrue(form.IsDisposed);
             CollectionAssert.IsEmpty(Directory.GetFiles(Path.Combine(model, "Output"), "*.MDB"));
+            CollectionAssert.AreEquivalent(new[] { "EXP.LST", "SUMMARY.OUT", "TH.SOL", "TH198001.SCX", "TH198002.SCX" },
+                Directory.GetFiles(Path.Combine(model, "Filex")).Select(Path.GetFileName));
+        }
+
+        [Test]
+        public void RunWithNothingCheckedClosesAndKeepsTheExperiments()
+        {
+            Start();
+            Get<Button>("bnConvert").PerformClick();
+            Assert.IsTrue(form.IsDisposed);
             CollectionAssert.AreEquivalent(new[] { "EXP.LST", "SUMMARY.OUT", "TH.SOL", "TH198001.SCX", "TH198002.SCX" },
                 Directory.GetFiles(Path.Combine(model, "Filex")).Select(Path.GetFileName));
         }
