@@ -621,34 +621,34 @@ namespace Model45
             // The per-row bar and the overall bar both count generated experiment files, one per
             // smuList entry.
             progress.Maximum = progressBar1.Maximum;
-            foreach (string strGR in smuList)
+            foreach (string smu in smuList)
             {
                 Application.DoEvents();
                 progressBar1.Value += 1;
                 progress.Value += 1;
                 label1.Text = progressBar1.Value + "/" + progressBar1.Maximum;
-                // t1 is the soil id, taken from the last 10 characters of the smuList entry. t2 is
-                // the 4-character station code, taken from the first 4.
-                string t1 = strGR.Substring(strGR.Length - 10, 10);
-                string t2 = strGR.Substring(0, 4);
+                // The soil id is taken from the last 10 characters of the smuList entry, and the
+                // 4-character station code from the first 4.
+                string soilId = smu.Substring(smu.Length - 10, 10);
+                string wsta = smu.Substring(0, 4);
                 // The temporary experiment name is the last four characters of FileName followed
                 // by a hex counter padded to four digits. For example, FileName "TH198001" and l =
                 // 26 give "8001001A". DeleteTempFile rebuilds these names with Substring(4, 4) and
                 // its own counter, so both places must keep the same scheme.
-                string t3 = FileName.Substring(FileName.Length - 4, 4) + l.ToString("X").PadLeft(4, '0');
+                string tempName = FileName.Substring(FileName.Length - 4, 4) + l.ToString("X").PadLeft(4, '0');
                 l++;
-                string t4 = strPath + "\\FILEX\\" + t3 + "." + ExtFile;
+                string filexLine = strPath + "\\FILEX\\" + tempName + "." + ExtFile;
                 // The path is padded to column 94 so that the trailing numbers sit under the
                 // TRTNO/RP/SQ/OP/CO headings of the @FILEX line.
-                t4 = t4.PadRight(94, ' ');
-                t4 = t4 + "    1      1      0      0      0";
-                for (int j = 0; j < t4.Length; j++)
+                filexLine = filexLine.PadRight(94, ' ');
+                filexLine = filexLine + "    1      1      0      0      0";
+                for (int j = 0; j < filexLine.Length; j++)
                 {
-                    sw.Write(t4[j]);
+                    sw.Write(filexLine[j]);
                 }
                 sw.Write('\n');
 
-                FileInfo f = new FileInfo(strPath + "\\Filex\\" + t3 + "." + ExtFile);
+                FileInfo f = new FileInfo(strPath + "\\Filex\\" + tempName + "." + ExtFile);
                 StreamWriter sx = f.CreateText();
                 for (int i = 0; i < BEFORE.Count; i++)
                 {
@@ -670,21 +670,21 @@ namespace Model45
                         st1 = st1.Replace("    ", " ");
                         st1 = st1.Replace("   ", " ");
                         st1 = st1.Replace("  ", " ");
-                        string[] s1444 = st1.Split(' ');
+                        string[] token = st1.Split(' ');
 
 
-                            sx.Write(s1444[0].PadLeft(2, ' '));
-                            sx.Write(t3.PadLeft(9, ' '));
-                            sx.Write(" " + t2.PadRight(8, ' '));
-                            sx.Write(s1444[3].PadLeft(6, ' '));
-                            sx.Write(s1444[4].PadLeft(6, ' '));
-                            sx.Write(s1444[5].PadLeft(6, ' '));
-                            sx.Write(s1444[6].PadLeft(6, ' '));
-                            sx.Write(s1444[7].PadLeft(6, ' '));
-                            sx.Write(s1444[8].PadLeft(6, ' '));
-                            sx.Write(s1444[9].PadLeft(6, ' '));
-                            sx.Write(s1444[10].PadLeft(6, ' '));
-                            sx.Write(" " + t1);
+                            sx.Write(token[0].PadLeft(2, ' '));
+                            sx.Write(tempName.PadLeft(9, ' '));
+                            sx.Write(" " + wsta.PadRight(8, ' '));
+                            sx.Write(token[3].PadLeft(6, ' '));
+                            sx.Write(token[4].PadLeft(6, ' '));
+                            sx.Write(token[5].PadLeft(6, ' '));
+                            sx.Write(token[6].PadLeft(6, ' '));
+                            sx.Write(token[7].PadLeft(6, ' '));
+                            sx.Write(token[8].PadLeft(6, ' '));
+                            sx.Write(token[9].PadLeft(6, ' '));
+                            sx.Write(token[10].PadLeft(6, ' '));
+                            sx.Write(" " + soilId);
                             sx.WriteLine();
                     }
                     else
