@@ -193,9 +193,9 @@ namespace Model45
                     FileInfo f1 = new FileInfo(strPath + "\\Filex\\" + FileName + "." + ExtFile);
                     StreamReader sr = f1.OpenText();
                     Boolean LongBefore = true;
-                    Boolean check = false;
-                    Boolean check1 = false;
-                    Boolean check2 = false;
+                    Boolean inFields = false;
+                    Boolean inControls = false;
+                    Boolean afterGeneral = false;
                     string strRead = sr.ReadLine();
                     while (strRead != null)
                     {
@@ -207,14 +207,14 @@ namespace Model45
                             // parts back together around the edited field line.
                             if (strRead == "*FIELDS")
                             {
-                                check = true;
+                                inFields = true;
                             }
-                            if (check)
+                            if (inFields)
                             {
                                 FIELDS.Add(strRead);
                                 if (strRead == "")
                                 {
-                                    check = false;
+                                    inFields = false;
                                     LongBefore = false;
                                 }
                             }
@@ -232,18 +232,18 @@ namespace Model45
                         // unit used for the averages and for progress.
                         if (strRead == "*SIMULATION CONTROLS")
                         {
-                            check1 = true;
+                            inControls = true;
                         }
-                        else if (check1 && strRead == "@N GENERAL     NYERS NREPS START SDATE RSEED SNAME....................")
+                        else if (inControls && strRead == "@N GENERAL     NYERS NREPS START SDATE RSEED SNAME....................")
                         {
-                            check2 = true;
+                            afterGeneral = true;
                         }
-                        else if (check1)
+                        else if (inControls)
                         {
-                            if (check2)
+                            if (afterGeneral)
                             {
-                                check1 = false; 
-                                check2 = false;
+                                inControls = false; 
+                                afterGeneral = false;
                                 simYear = Convert.ToInt32(strRead.Substring(15, 5));
                             }
                         }
