@@ -56,20 +56,20 @@ namespace Model45
                 {
                     if (strLine == "[MENU]")
                     {
-                        string strPtCode = sr.ReadLine();
+                        string strPathLine = sr.ReadLine();
                         // The value is everything after the first five characters of the line that
                         // follows the section marker.
-                        strPath = strPtCode.Substring(5, strPtCode.Length - 5);
+                        strPath = strPathLine.Substring(5, strPathLine.Length - 5);
                     }
                     else if (strLine == "[DSSAT]")
                     {
-                        string strPtCode = sr.ReadLine();
-                        strDSSAT = strPtCode.Substring(5, strPtCode.Length - 5);
+                        string strPathLine = sr.ReadLine();
+                        strDSSAT = strPathLine.Substring(5, strPathLine.Length - 5);
                     }
                     else if (strLine == "[TEXTEDITOR]")
                     {
-                        string strPtCode = sr.ReadLine();
-                        strTextEditor = strPtCode.Substring(5, strPtCode.Length - 5);
+                        string strPathLine = sr.ReadLine();
+                        strTextEditor = strPathLine.Substring(5, strPathLine.Length - 5);
                     }
                     else
                     {
@@ -1423,9 +1423,9 @@ namespace Model45
                         }
                         else
                         {
-                            string[] strDD = strLine.Split(' ');
-                            WstaFolder.Add(strDD[1]);
-                            WstaYear.Add(strDD[2]);
+                            string[] strWed = strLine.Split(' ');
+                            WstaFolder.Add(strWed[1]);
+                            WstaYear.Add(strWed[2]);
                         }
                     }
                 }
