@@ -762,7 +762,7 @@ namespace Model45
             Boolean Found = false;
             string SmucodeNow = "";
             float AreaNow = 0;
-            int iii = 1;
+            int unitRow = 1;
             progressBar1.Value = 0;
             double[] product = new double[64];
             double[] Sqrproduct = new double[64];
@@ -1144,7 +1144,7 @@ namespace Model45
                             // and SD row is written, and the sums and the counter are reset
                             // further down. This only works if the model writes every year of a
                             // unit before the next unit starts.
-                            if (iii++ == simYear)
+                            if (unitRow++ == simYear)
                             {
                                 // progressBar1 is reused from the file-writing stage and may
                                 // already be full. It is reset to 0 so the increment that follows
@@ -1308,7 +1308,7 @@ namespace Model45
                                 // next unit.
                                 product = new double[64];
                                 Sqrproduct = new double[64];
-                                iii = 1;
+                                unitRow = 1;
 
                             }
                         
