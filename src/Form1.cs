@@ -509,7 +509,7 @@ namespace Model45
             }
             if (wfc == "")
             {
-                MessageBox.Show("Can not found WSTA Folder " + year.ToString()+"\nExample in EXP.LST\nTH198001 SCX Potential production (1980-1989)");
+                MessageBox.Show("Can not found WSTA Folder " + year + "\nExample in EXP.LST\nTH198001 SCX Potential production (1980-1989)");
                 return false;
             }
             FileInfo f = new FileInfo(strPath + "\\Filex\\DSSATPRO.V45");
@@ -546,7 +546,7 @@ namespace Model45
         {
             int l=1;
             FileStream fs = new FileStream(strPath + "\\Filex\\" + FileName + ".V45", FileMode.Create);
-            BinaryWriter sw = new BinaryWriter((Stream)fs);
+            BinaryWriter sw = new BinaryWriter(fs);
             List<string> vl = new List<string>();
             vl.Add("$BATCH(SEASONAL)");
             vl.Add("!");
@@ -652,7 +652,7 @@ namespace Model45
                 StreamWriter sx = f.CreateText();
                 for (int i = 0; i < BEFORE.Count; i++)
                 {
-                    sx.WriteLine(BEFORE[i]); ;
+                    sx.WriteLine(BEFORE[i]);
                 }
                 for (int i = 0; i < FIELDS.Count; i++)
                 {
@@ -694,7 +694,7 @@ namespace Model45
                 }
                 for (int i = 0; i < AFTER.Count; i++)
                 {
-                    sx.WriteLine(AFTER[i]); ;
+                    sx.WriteLine(AFTER[i]);
                 }
                 sx.Close();
                 sx.Dispose();
@@ -1039,7 +1039,7 @@ namespace Model45
                             }
                             Sqrproduct[14] = Sqrproduct[14] + Math.Pow(Convert.ToInt32(GetValue(Daa, ht["HDAT"]).Substring(4, 3)), 2);
 
-                            product[15] = product[15] + Convert.ToDouble(GetValue(Daa, ht["DWAP"])); ;
+                            product[15] = product[15] + Convert.ToDouble(GetValue(Daa, ht["DWAP"]));
                             product[16] = product[16] + Convert.ToDouble(GetValue(Daa, ht["CWAM"]));
                             product[17] = product[17] + Convert.ToDouble(GetValue(Daa, ht["HWAM"]));
                             product[18] = product[18] + Convert.ToDouble(GetValue(Daa, ht["HWAH"]));
@@ -1338,7 +1338,7 @@ namespace Model45
                 // floor(count / 2 / simYear). For example, with simYear 10 and 45 events counted,
                 // 45 / 2 / 10 = 2.25, so the bars show 2. The same value, in hex and padded to
                 // four digits, builds the name of the temporary experiment file shown in label2.
-                int v = (int)Math.Floor((double)count / 2 / (double)simYear);
+                int v = (int)Math.Floor((double)count / 2 / simYear);
                 progressBar1.Value = v;
                 progress.Value = v;
                 label1.Text = v + "/" + progressBar1.Maximum;
@@ -1385,8 +1385,7 @@ namespace Model45
 
         private void bnConfig_Click(object sender, EventArgs e)
         {
-            Configuration c;
-            c = new Configuration();
+            Configuration c = new Configuration();
             if (c.ShowDialog() == DialogResult.OK)
             {
                 // After the configuration is saved, the paths, climates and experiment list are
